@@ -173,6 +173,7 @@ public class CCube : MonoBehaviour
         Vector3 right=Vector3.Scale(new Vector3(1,0,1),Camera.main.transform.right).normalized;
         Vector3 forward=Vector3.Scale(new Vector3(1,0,1),Camera.main.transform.forward).normalized;
 
-        _vel= new Vector3(0,0,100);
+        Vector3 horizontal=(right*input.x+forward*input.z)*_maxSpeed;
+        _vel= new Vector3(horizontal.x,_vel.y,horizontal.z);
     }
 }

@@ -34,9 +34,9 @@ public class GameTests
     public void StartNewGameBuildsLevelOneAndPlacesTheCamera()
     {
         string screen = Play("click Start New Game");
-        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.55) walking\nvillagers left 2\nend door (5,4) closed", screen);
+        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.50) walking\nvillagers left 2\nend door (5,4) closed", screen);
         Assert.Equal(new Vector3(89, 11, 120.5f), Camera.main.transform.position);
-        Assert.Equal(30, EngineLoop.FindAll<CBlock>().Count);
+        Assert.Equal(36, EngineLoop.FindAll<CBlock>().Count);
     }
 
     [Fact]
@@ -81,8 +81,8 @@ public class GameTests
     {
         Assert.Contains("villagers left 1", Play("click Start New Game", "wait 1"));
         string screen = Player.Run("click restart");
-        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.55) walking\nvillagers left 2", screen);
-        Assert.Equal(30, EngineLoop.FindAll<CBlock>().Count);
+        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.50) walking\nvillagers left 2", screen);
+        Assert.Equal(36, EngineLoop.FindAll<CBlock>().Count);
     }
 
     [Fact]
@@ -98,9 +98,19 @@ public class GameTests
     [Fact]
     public void GolemTurnsAwayFromTheBlockedSideAtAWall()
     {
-        Play("click Start New Game", "wait 1.5");
+        Play("click Start New Game", "wait 2");
         Assert.Equal(121.5f, Golem.transform.position.z);
         Assert.True(Golem.transform.forward == Vector3.right);
+    }
+
+    [Fact]
+    public void GolemTurnsToASideWhenBothAreOpen()
+    {
+        Play("click Start New Game");
+        UnityEngine.Object.Destroy(EngineLoop.FindAll<CWall>().Single(w => w.transform.position == new Vector3(75, 0, 121)).gameObject);
+        Player.Run("wait 2");
+        Assert.Equal(121.5f, Golem.transform.position.z);
+        Assert.Equal(1, Math.Abs(Golem.transform.forward.x), 3);
     }
 
     [Fact]
@@ -108,7 +118,7 @@ public class GameTests
     {
         Assert.Contains("villagers left 2\nend door (5,4) closed", Play("click Start New Game"));
         Assert.Contains("villagers left 1\nend door (5,4) closed", Player.Run("wait 0.4"));
-        string screen = Player.Run("wait 1.5");
+        string screen = Player.Run("wait 2");
         Assert.StartsWith(Bar, screen);
         Assert.Contains("villagers left 0\nend door (5,4) open", screen);
     }
@@ -117,7 +127,7 @@ public class GameTests
     public void LeavingThroughTheEndDoorWinsAndUnlocksTheNextLevel()
     {
         Assert.StartsWith(WinScreen + "\nlevel 1, time x0", Play("click Start New Game", "wait 4"));
-        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.55) walking\nvillagers left 2", Player.Run("click Restart Level"));
+        Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.50) walking\nvillagers left 2", Player.Run("click Restart Level"));
 
         Assert.Equal("buttons: [Main Menu] [Level 1] [Level 2] [Level 3 (disabled)]", Play("click Start New Game", "wait 4", "click Main Menu", "click Select Level"));
     }

@@ -92,10 +92,12 @@ public static class Player
             case "release":
                 CMenuButton button = EngineLoop.FindAll<CMenuButton>().FirstOrDefault(b => Label(b) == arg);
                 if (button == null) return "no button " + arg + "\n" + Screen();
-                if (words[0] != "release") PointerInput.Down(button.gameObject);
-                if (words[0] != "hold") PointerInput.Up(button.gameObject);
-                if (words[0] == "click") PointerInput.Click(button.gameObject);
-                EngineLoop.Frame();
+                EngineLoop.Frame(() =>
+                {
+                    if (words[0] != "release") PointerInput.Down(button.gameObject);
+                    if (words[0] != "hold") PointerInput.Up(button.gameObject);
+                    if (words[0] == "click") PointerInput.Click(button.gameObject);
+                });
                 break;
             case "key":
             case "down":

@@ -27,7 +27,7 @@ public class GameTests
     {
         Assert.Equal(MainMenu, Play());
         Image backdrop = EngineLoop.FindAll<CMenuBackground>().Single().GetComponent<Image>();
-        Assert.Equal(Color.white.ToString(), backdrop.color.ToString());
+        Assert.Equal(Color.white, backdrop.color);
     }
 
     [Fact]

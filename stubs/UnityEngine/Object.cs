@@ -126,7 +126,6 @@ namespace UnityEngine
             return c;
         }
 
-        public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => _activeSelf = value;
 

@@ -79,7 +79,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
         public Transform transform => collider?.transform;
     }
 
@@ -104,7 +103,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t };
+                    hitInfo = new RaycastHit { collider = c, distance = t };
                 }
             }
             return hitInfo.collider != null;

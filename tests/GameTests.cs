@@ -15,6 +15,11 @@ public class GameTests
     public static string Play(params string[] commands)
     {
         Player.BuildGameScene();
+        return RunAll(commands);
+    }
+
+    public static string RunAll(string[] commands)
+    {
         string screen = Player.Screen();
         foreach (string command in commands) screen = Player.Run(command);
         return screen;

@@ -8,9 +8,7 @@ public class TestSceneTests
     private static string Play(params string[] commands)
     {
         Player.BuildTestScene();
-        string screen = Player.Screen();
-        foreach (string command in commands) screen = Player.Run(command);
-        return screen;
+        return GameTests.RunAll(commands);
     }
 
     private static Vector3 Cube => EngineLoop.FindAll<CCube>().Single().transform.position;

@@ -142,23 +142,21 @@ namespace UnityEngine
 
             List<Collider> colliders = EngineLoop.FindAll<Collider>().Where(c => c.enabled).ToList();
             var boxes = colliders.ToDictionary(c => c, c => c.Bounds());
+            var bodies = colliders.Where(c => c.gameObject.GetComponent<CharacterController>() != null || c.gameObject.GetComponent<Rigidbody>() != null).ToHashSet();
             var now = new HashSet<(Collider, Collider)>();
-            foreach (Collider a in colliders)
-            {
-                if (a.gameObject.GetComponent<CharacterController>() == null && a.gameObject.GetComponent<Rigidbody>() == null) continue;
-                foreach (Collider b in colliders)
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    Collider a = colliders[i], b = colliders[j];
                     var (aMin, aMax) = boxes[a];
                     var (bMin, bMax) = boxes[b];
-                    if (aMin.x < bMax.x && aMax.x > bMin.x && aMin.y < bMax.y && aMax.y > bMin.y && aMin.z < bMax.z && aMax.z > bMin.z
-                        && !now.Contains((b, a)))
+                    if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && (bodies.Contains(a) || bodies.Contains(b))
+                        && aMin.x < bMax.x && aMax.x > bMin.x && aMin.y < bMax.y && aMax.y > bMin.y && aMin.z < bMax.z && aMax.z > bMin.z)
                         now.Add((a, b));
                 }
-            }
-            foreach (var pair in now.Where(p => !_touching.Contains(p) && !_touching.Contains((p.Item2, p.Item1))).ToList())
+            foreach (var pair in now.Except(_touching).ToList())
                 Send(pair, "OnTriggerEnter");
-            foreach (var pair in _touching.Where(p => !now.Contains(p) && !now.Contains((p.Item2, p.Item1))).ToList())
+            foreach (var pair in _touching.Except(now).ToList())
                 if (pair.Item1.Live && pair.Item2.Live) Send(pair, "OnTriggerExit");
             _touching.Clear();
             _touching.UnionWith(now);

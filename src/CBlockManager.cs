@@ -65,8 +65,9 @@ public class CBlockManager : MonoBehaviour
         }
         GameObject child;
         // A Random.Range(0,5) result of 4 means a one in five chance of a random other floor
-        // variant. Otherwise the first variant is used. This throws if there are no floor prefabs.
-        if(Random.Range(0,5)!=4)
+        // variant, where there is one. Otherwise the first variant is used. This throws if there
+        // are no floor prefabs.
+        if(Random.Range(0,5)!=4 || FloorBlocks.Count<2)
         {
             child=Instantiate(FloorBlocks[0].gameObject,aPos,Quaternion.identity);    
         }

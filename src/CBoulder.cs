@@ -93,9 +93,8 @@ public class CBoulder : MonoBehaviour
     {
         if(_state==STATE_ALIGNING)
         {
-            // Lerp reaches the exact end point when _delta equals _openTime, so the equality test
-            // that comes next does end the slide.
-            if(transform.position.x!=_fallingPos.x || _fallingPos.z!=transform.position.z)
+            // The slide lasts _openTime, whether or not x and z already match, then the sink starts.
+            if(_delta<_openTime)
             {
                 _delta+=Time.deltaTime;
                 _delta=Mathf.Clamp(_delta,0,_openTime);
@@ -106,7 +105,7 @@ public class CBoulder : MonoBehaviour
                 // The golem moves by the same amount the boulder moved this frame.
                 _Golem.getDragged(transform.position-pos);
             }
-            else if(transform.position==_fallingPos)
+            else
             {
                 setState(STATE_FALLING);
             }

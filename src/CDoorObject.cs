@@ -45,18 +45,18 @@ public class CDoorObject : MonoBehaviour
         Physics.Raycast(_childrenPos.position,dir2,out hit2,1.5f);
         Debug.DrawRay(_childrenPos.position,dir*hit.distance,Color.yellow);        
         Debug.DrawRay(_childrenPos.position,dir2*hit2.distance,Color.yellow);
-        if(hit.collider!=null)
+        if(hit.collider!=null || hit2.collider!=null)
         {
-        GameObject gm = (hit.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit.collider.gameObject:null;
-        GameObject gm2 = (hit.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit.collider.gameObject:null;
+        GameObject gm = (hit.collider!=null && hit.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit.collider.gameObject:null;
+        GameObject gm2 = (hit2.collider!=null && hit2.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit2.collider.gameObject:null;
         if(gm!=null)
         return !hit.collider.gameObject.GetComponent<CBoulder>().isMovable(hit.transform.forward);
         else if(gm2!=null)
-        return !hit.collider.gameObject.GetComponent<CBoulder>().isMovable(hit2.transform.forward);
+        return !hit2.collider.gameObject.GetComponent<CBoulder>().isMovable(hit2.transform.forward);
         else
         return true;
         }
-        // With no hit on the first ray, the door counts as not transitable.
+        // With no hit on either ray, the door counts as not transitable.
         return false;        
     }
     private void Update()

@@ -81,9 +81,8 @@ public class CFrameObject : MonoBehaviour
         {
             Vector3 dirToColliderObj = new Vector3(other.gameObject.transform.position.x, _childrenPos.position.y, other.gameObject.transform.position.z) - _childrenPos.position;
             
-            // Picks the right tile only when the walker lies exactly along the frame's right; any
-            // other offset, including a slight one, selects the left tile.
-            tileToRepos = dirToColliderObj.normalized == transform.right ? rightTile : leftTile;
+            // Picks the right tile when the walker lies on the frame's right side, else the left one.
+            tileToRepos = Vector3.Dot(dirToColliderObj, transform.right) > 0 ? rightTile : leftTile;
 
             // The walker is only repositioned while it is pushing.
             if (other.gameObject.GetComponent<CGolem>().getState() == CGolem.STATE_PUSHING)

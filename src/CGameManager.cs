@@ -146,9 +146,8 @@ public class CGameManager : MonoBehaviour
 
     private void unlockNewLevel()
     {
-        // Allows the count to reach the level total plus one, since the check runs before the
-        // increment.
-        if (_levelsUnlocked <= _levelAmount)
+        // Only passing the newest unlocked level unlocks the next one, up to the level total.
+        if (_currentLevel == _levelsUnlocked && _levelsUnlocked < _levelAmount)
         { _levelsUnlocked++; }
     }
 

@@ -372,8 +372,7 @@ public class CGolem : MonoBehaviour
 
             if (hit.collider.gameObject.GetComponent(typeof(CBoulder)) != null)
             {
-                // Movability is tested along forward, not along the backward ray direction.
-                if (hit.collider.gameObject.GetComponent<CBoulder>().isMovable(_childrenPos.forward))
+                if (hit.collider.gameObject.GetComponent<CBoulder>().isMovable(-_childrenPos.forward))
                 {
                     return false;
                 }

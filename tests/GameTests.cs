@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 
@@ -42,6 +43,27 @@ public class GameTests
         Assert.StartsWith(Bar + "\nlevel 1, time x1\ngolem (76.50, 0.00, 118.50) walking\nvillagers left 2\nend door (5,4) closed", screen);
         Assert.Equal(new Vector3(89, 11, 120.5f), Camera.main.transform.position);
         Assert.Equal(36, EngineLoop.FindAll<CBlock>().Count);
+    }
+
+    [Fact]
+    public void LevelBuildsFromCellsAwayFromTheOriginAndWithOneFloorVariant()
+    {
+        Tilemap level = Resources.LoadAll<Grid>("Levels")[0].GetComponentInChildren<Tilemap>();
+        CBlock variant = Resources.LoadAll<CBlock>("Building").Single(b => b.name == "BlockFloor2");
+        string[] rows = level.rows;
+        level.rows = rows.Select(r => ". . " + r).ToArray();
+        variant._type = BlockType.Blocked;
+        try
+        {
+            Play("click Start New Game");
+            Assert.Equal(36, EngineLoop.FindAll<CBlock>().Count);
+            for (int i = 0; i < 20; i++) CBlockManager.Inst.generateBlock(BlockType.Floor, Vector3.zero);
+        }
+        finally
+        {
+            level.rows = rows;
+            variant._type = BlockType.Floor;
+        }
     }
 
     [Fact]
@@ -138,13 +160,13 @@ public class GameTests
     }
 
     [Fact]
-    public void UnlockingStopsOneBeyondTheLastLevel()
+    public void ReplayingAPassedLevelUnlocksNothingMore()
     {
-        Play("click accelerate", "click Start New Game", "wait 4");
-        Assert.Equal(4, CGameManager.Inst.getUnlockedLevels());
-        Player.Run("click Restart Level");
-        Player.Run("wait 4");
-        Assert.Equal(4, CGameManager.Inst.getUnlockedLevels());
+        Play("click Start New Game", "wait 4", "click Restart Level", "wait 4");
+        Assert.Equal(2, CGameManager.Inst.getUnlockedLevels());
+
+        Play("click accelerate", "click Select Level", "click Level 3", "wait 8");
+        Assert.Equal(3, CGameManager.Inst.getUnlockedLevels());
     }
 
     [Fact]

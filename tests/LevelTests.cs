@@ -62,6 +62,16 @@ public class LevelTests
     }
 
     [Fact]
+    public void BoulderAlreadyOverItsHoleSinks()
+    {
+        Level(3);
+        CBoulder boulder = Boulder(88).getBoulderLeaveGolem(Golem);
+        boulder.fallingBoulder(boulder.transform.Cast<Transform>().First().position);
+        Player.Run("wait 1.1");
+        Assert.Equal(CBoulder.STATE_FALLING, boulder.getState());
+    }
+
+    [Fact]
     public void FallingWallTurnsSolidAndBrokenOnceTheGolemLeavesIt()
     {
         Level(3, "wait 0.5");
@@ -98,5 +108,21 @@ public class LevelTests
         Assert.Equal(CBoulder.STATE_IDLE, boulder.getState());
         Assert.InRange(boulder.transform.position.z, 121.4f, 121.5f);
         Assert.Equal(-1, Golem.transform.forward.z, 3);
+    }
+
+    [Fact]
+    public void GolemPushingIntoAFrameFromItsRightIsMovedBackToThatSide()
+    {
+        Play("click Start New Game");
+        UnityEngine.Object.Destroy(EngineLoop.FindAll<CEndDoorBlock>().Single().gameObject);
+        CBlockManager.Inst.generateBlock(BlockType.Frame, new Vector3(78, 0, 121));
+        CBlockManager.Inst.generateBlock(BlockType.Blocked, new Vector3(79, 0, 121));
+        Player.Run("wait 0.02");
+        Golem.transform.position = new Vector3(80.5f, 0, 121.55f);
+        Golem.transform.rotation = Quaternion.Euler(0, -90, 0);
+        Golem.setState(CGolem.STATE_WALKING);
+        Assert.Contains("pushing", Player.Run("wait 1.6"));
+        Player.Run("wait 0.5");
+        Assert.InRange(Golem.transform.position.x, 79, 80);
     }
 }

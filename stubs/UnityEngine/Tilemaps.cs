@@ -57,8 +57,11 @@ namespace UnityEngine.Tilemaps
         public TileBase GetTile(Vector3Int position) => Tiles.TryGetValue((position.x, position.y), out TileBase tile) ? tile : null;
         public bool HasTile(Vector3Int position) => Tiles.ContainsKey((position.x, position.y));
 
+        // From the lowest painted cell to one past the highest, as a compressed Unity tilemap.
         public BoundsInt cellBounds => new BoundsInt
         {
+            xMin = Tiles.Keys.Select(k => k.Item1).DefaultIfEmpty(0).Min(),
+            yMin = Tiles.Keys.Select(k => k.Item2).DefaultIfEmpty(0).Min(),
             xMax = Tiles.Keys.Select(k => k.Item1 + 1).DefaultIfEmpty(0).Max(),
             yMax = Tiles.Keys.Select(k => k.Item2 + 1).DefaultIfEmpty(0).Max()
         };

@@ -320,11 +320,11 @@ public class CTilemapManager : MonoBehaviour
     private List<Vector3> loadMap(Tilemap aTilemap)
     {
         List<Vector3> _possibleTiles = new List<Vector3>();
-		int _yMinMax = (aTilemap.cellBounds.yMax - aTilemap.cellBounds.yMin);
-		int _xMinMax = (aTilemap.cellBounds.xMax - aTilemap.cellBounds.xMin);
-		for (int _x = aTilemap.cellBounds.xMin; _x < aTilemap.cellBounds.xMin + _xMinMax; _x++)
+		int _yMinMax = aTilemap.cellBounds.yMax;
+		int _xMinMax = aTilemap.cellBounds.xMax;
+		for (int _x = aTilemap.cellBounds.xMin; _x < _xMinMax; _x++)
 		{
-		    for (int _y = aTilemap.cellBounds.yMin; _y < aTilemap.cellBounds.yMin + _yMinMax; _y++)
+		    for (int _y = aTilemap.cellBounds.yMin; _y < _yMinMax; _y++)
 		    {
                 Vector3Int _pos = new Vector3Int(_x, _y, (int)aTilemap.transform.position.y);
                 Vector3 _place = aTilemap.CellToWorld(_pos);

@@ -24,8 +24,8 @@ public class CDoor : MonoBehaviour
         // The dot product tests whether the door faces along the world z axis within about 25
         // degrees. This picks the side direction so both frame tiles are found on matching sides.
         Vector3 dir=Vector3.Dot(door.transform.forward, Vector3.forward)>0.9f || Vector3.Dot(door.transform.forward, Vector3.forward)<-0.9f ?door.transform.right:-door.transform.right;
-        door.GetComponentInChildren<CFrameObject>().setRigthTile(CTilemapManager.Inst.getRigthSideTile(transform.position+door.transform.forward.normalized,dir)-door.transform.forward*0.5f);
-        door.GetComponentInChildren<CFrameObject>().setLeftTile(CTilemapManager.Inst.getRigthSideTile(transform.position+door.transform.forward.normalized,-dir)-door.transform.forward*0.5f);
+        door.GetComponentInChildren<CFrameObject>().setRightTile(CTilemapManager.Inst.getRightSideTile(transform.position+door.transform.forward.normalized,dir)-door.transform.forward*0.5f);
+        door.GetComponentInChildren<CFrameObject>().setLeftTile(CTilemapManager.Inst.getRightSideTile(transform.position+door.transform.forward.normalized,-dir)-door.transform.forward*0.5f);
         door.transform.SetParent(transform);
     }
     void Start()

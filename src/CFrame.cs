@@ -30,8 +30,8 @@ public class CFrame : MonoBehaviour
 
         // Side tiles are taken one tile ahead of the frame, then pulled back half a tile toward
         // the frame.
-        aux.GetComponent<CFrameObject>().setRigthTile(CTilemapManager.Inst.getRigthSideTile(transform.position + aux.transform.forward.normalized, lrDir) - (aux.transform.forward)*0.5f);
-        aux.GetComponent<CFrameObject>().setLeftTile(CTilemapManager.Inst.getRigthSideTile(transform.position + aux.transform.forward.normalized, -lrDir) - (aux.transform.forward) * 0.5f);
+        aux.GetComponent<CFrameObject>().setRightTile(CTilemapManager.Inst.getRightSideTile(transform.position + aux.transform.forward.normalized, lrDir) - (aux.transform.forward)*0.5f);
+        aux.GetComponent<CFrameObject>().setLeftTile(CTilemapManager.Inst.getRightSideTile(transform.position + aux.transform.forward.normalized, -lrDir) - (aux.transform.forward) * 0.5f);
 
         aux.transform.SetParent(gameObject.transform);
     }

@@ -17,7 +17,7 @@ public class CFrameObject : MonoBehaviour
     {
     }
 
-    public void setRigthTile(Vector3 rTile)
+    public void setRightTile(Vector3 rTile)
     {
         rightTile = rTile;
     }

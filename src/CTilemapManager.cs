@@ -278,7 +278,7 @@ public class CTilemapManager : MonoBehaviour
     /// </summary>
     /// <param name="aPos"></param>
     /// <returns></returns>
-    public Vector3 getRigthSideTile(Vector3 aPos, Vector3 aDir)
+    public Vector3 getRightSideTile(Vector3 aPos, Vector3 aDir)
     {
         Vector3Int _posToCheck = Vector3Int.zero;
         // Only a direction along ±x is negated before stepping back. Unity's Vector3 == allows a

@@ -156,7 +156,7 @@ public class CBoulder : MonoBehaviour
     {
         _pushingMov=new Vector3(_pushingMov.x*3,0,_pushingMov.z*3);
     }
-    public void descelerate()
+    public void decelerate()
     {
         _pushingMov*=0.3f;
     }

@@ -220,7 +220,7 @@ public class CGameManager : MonoBehaviour
         Time.timeScale = 2;
     }
 
-    public void descelerateGolem()
+    public void decelerateGolem()
     {
         Time.timeScale = 1;
     }

@@ -561,7 +561,7 @@ public class CGolem : MonoBehaviour
         }
         if (_state == STATE_FALLING)
         {
-            // Zeroing speed means later accelerate or descelerate calls keep movement at zero.
+            // Zeroing speed means later accelerate or decelerate calls keep movement at zero.
             _mySpeed = 0;
             return;
         }
@@ -622,7 +622,7 @@ public class CGolem : MonoBehaviour
             Boulder.accelerate();
         }
     }
-    public void descelerate()
+    public void decelerate()
     {
         // Divides only while speed is not 3, so from 9 it returns to 3; from 27 a single call
         // gives 9.
@@ -636,7 +636,7 @@ public class CGolem : MonoBehaviour
         movement = (new Vector3(_childrenPos.forward.x, 0, _childrenPos.forward.z)).normalized * _mySpeed;
         if (Boulder != null)
         {
-            Boulder.descelerate();
+            Boulder.decelerate();
         }
 
 

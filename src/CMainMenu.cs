@@ -377,6 +377,6 @@ public class CMainMenu : MonoBehaviour
 
 	private void OnAccelerateReleased()
 	{
-		CGameManager.Inst.descelerateGolem();
+		CGameManager.Inst.decelerateGolem();
 	}
 }

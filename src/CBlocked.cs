@@ -6,21 +6,21 @@ using UnityEngine;
 /// </summary>
 public class CBlocked : MonoBehaviour
 {
-    private CBoulder[] _Doors;
+    private CBoulder[] _boulders;
     private CTilemapManager _tilemapManager;
     
     private void Awake()
     {
         _tilemapManager=CTilemapManager.Inst;
-        _Doors=Resources.LoadAll<CBoulder>("Building");
+        _boulders=Resources.LoadAll<CBoulder>("Building");
         Vector3 pos=transform.position;
         // Throws if Resources/Building holds no CBoulder.
-        GameObject door=Instantiate(_Doors[0].gameObject,pos,Quaternion.identity);
+        GameObject boulder=Instantiate(_boulders[0].gameObject,pos,Quaternion.identity);
         Vector3 forwarder=_tilemapManager.getDirectionTilePosition(pos)-transform.position;
         // The signed angle about the up axis turns the prefab's forward toward the direction tile.
-        float angle=Vector3.SignedAngle(door.transform.forward,forwarder,Vector3.up);
-        door.transform.Rotate(Vector3.up,angle);
-        door.transform.SetParent(transform);
+        float angle=Vector3.SignedAngle(boulder.transform.forward,forwarder,Vector3.up);
+        boulder.transform.Rotate(Vector3.up,angle);
+        boulder.transform.SetParent(transform);
     }
     void Start()
     {

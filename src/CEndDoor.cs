@@ -41,10 +41,9 @@ public class CEndDoor : MonoBehaviour
     public void endReached(GameObject door)
     {
         Destroy(door);
-        CEndDoorColider[] _Doors=Resources.LoadAll<CEndDoorColider>("Building");
+        CEndDoorColider[] colliders=Resources.LoadAll<CEndDoorColider>("Building");
         Vector3 pos=transform.position;
-        GameObject eDoor=Instantiate(_Doors[0].gameObject,pos,Quaternion.identity);
-        Vector3 forwarder=_tilemapManager.getDirectionTilePosition(pos)-transform.position;
+        GameObject eDoor=Instantiate(colliders[0].gameObject,pos,Quaternion.identity);
         eDoor.transform.Rotate(Vector3.up,angle);
         eDoor.transform.SetParent(transform);
         doors.Add(eDoor);

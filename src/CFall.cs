@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CFall : MonoBehaviour
 {
-    CFallingWall[] _Doors = null;
+    CFallingWall[] _fallingWalls = null;
 
     private CTilemapManager _tilemapManager;
 
@@ -12,16 +12,16 @@ public class CFall : MonoBehaviour
 
         // Only the first CFallingWall found under Resources "Building" is used; the array must be
         // non-empty.
-        _Doors = Resources.LoadAll<CFallingWall>("Building");
+        _fallingWalls = Resources.LoadAll<CFallingWall>("Building");
         Vector3 pos = transform.position;
-        GameObject aux = Instantiate(_Doors[0].gameObject, pos, Quaternion.identity);
+        GameObject wall = Instantiate(_fallingWalls[0].gameObject, pos, Quaternion.identity);
 
         Vector3 dir = _tilemapManager.getDirectionTilePosition(pos) - transform.position;
 
         // Turns the spawned wall about the vertical axis so its forward faces the direction tile.
-        float angle = Vector3.SignedAngle(aux.transform.forward, dir, Vector3.up);
-        aux.transform.Rotate(Vector3.up, angle);
-        aux.transform.SetParent(gameObject.transform);
+        float angle = Vector3.SignedAngle(wall.transform.forward, dir, Vector3.up);
+        wall.transform.Rotate(Vector3.up, angle);
+        wall.transform.SetParent(gameObject.transform);
     }
 
     void Start()

@@ -4,7 +4,7 @@ using UnityEngine.Tilemaps;
 public class CHole : MonoBehaviour
 {
 
-    CHoleObject[] _Doors;
+    CHoleObject[] _holes;
 
     CTilemapManager _tilemapManager;
     private void Awake()
@@ -12,20 +12,19 @@ public class CHole : MonoBehaviour
         // Requires CTilemapManager.Inst and at least one CHoleObject under Resources "Building";
         // otherwise indexing [0] throws.
         _tilemapManager = CTilemapManager.Inst;
-        _Doors = Resources.LoadAll<CHoleObject>("Building");
+        _holes = Resources.LoadAll<CHoleObject>("Building");
         Vector3 pos = this.transform.position;
 
-        GameObject door1 = Instantiate(_Doors[0].gameObject, pos, Quaternion.identity);
+        GameObject hole = Instantiate(_holes[0].gameObject, pos, Quaternion.identity);
 
-        Vector3 directionDoor = _tilemapManager.getHoleDirectionTilePosition(pos) - this.transform.position;
+        Vector3 direction = _tilemapManager.getHoleDirectionTilePosition(pos) - this.transform.position;
 
-        // Yaws the door so its forward faces the direction the tilemap manager reports for this
-        // hole.
-        float signed = Vector3.SignedAngle(door1.transform.forward, directionDoor, Vector3.up);
+        // Yaws the hole so its forward faces the direction the tilemap manager reports for it.
+        float signed = Vector3.SignedAngle(hole.transform.forward, direction, Vector3.up);
 
-        door1.transform.Rotate(Vector3.up, signed);
+        hole.transform.Rotate(Vector3.up, signed);
 
-        door1.transform.SetParent(this.transform);
+        hole.transform.SetParent(this.transform);
     }
 
     // Start is called before the first frame update

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Door model beside a hole; reports whether anything is over it through its child COverHole.
+/// The hole model; reports whether anything is over it through its child COverHole.
 /// </summary>
 public class CHoleObject : MonoBehaviour
 {

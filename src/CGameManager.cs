@@ -24,7 +24,7 @@ public class CGameManager : MonoBehaviour
     private int _levelAmount;
     private int _levelsUnlocked = 1;
 
-    List<GameObject> villagerAmount = new List<GameObject>();
+    List<GameObject> _villagers = new List<GameObject>();
     private bool _villagersExist;
     private static CGameManager _inst;
 
@@ -54,7 +54,7 @@ public class CGameManager : MonoBehaviour
 
     public void newVillagerCreated(GameObject vil)
     {
-        villagerAmount.Add(vil);
+        _villagers.Add(vil);
         _villagersExist = true;
     }
 
@@ -115,7 +115,7 @@ public class CGameManager : MonoBehaviour
 
     public void villagerPickedUp(GameObject vil)
     {
-        villagerAmount.Remove(vil);
+        _villagers.Remove(vil);
     }
 
     // Update is called once per frame
@@ -123,7 +123,7 @@ public class CGameManager : MonoBehaviour
     {
         // With no villagers left, the door opens once and the reference is dropped so it is not
         // set again every frame. A level with no villagers opens its door immediately.
-        if (villagerAmount.Count == 0)
+        if (_villagers.Count == 0)
         {
             if (_door != null)
             {
@@ -174,7 +174,7 @@ public class CGameManager : MonoBehaviour
     {
         CMouseController.Inst.enableDoors();
         Time.timeScale = 1;
-        villagerAmount.Clear();
+        _villagers.Clear();
         Inst.setCurrent(aLevel);
         CTilemapManager.Inst.changeLevel(aLevel);
     }
@@ -227,7 +227,7 @@ public class CGameManager : MonoBehaviour
 
     public void goToMenu()
     {
-        villagerAmount.Clear();
+        _villagers.Clear();
         CTilemapManager.Inst.deleteLevel();
     }
 

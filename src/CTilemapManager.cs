@@ -144,10 +144,9 @@ public class CTilemapManager : MonoBehaviour
         {
             // Works on a copy so the loaded asset is never destroyed by the next deleteLevel.
             _currentLevelGrid = Instantiate(_currentLevelGrid);
-            // This local hides the _level field inside this block.
-            Tilemap _level = _currentLevelGrid.transform.GetComponentInChildren<Tilemap>();
-            _inst._myTilemap = _level;
-            generateWorld(loadMap(_level), _level);
+            Tilemap tilemap = _currentLevelGrid.transform.GetComponentInChildren<Tilemap>();
+            _inst._myTilemap = tilemap;
+            generateWorld(loadMap(tilemap), tilemap);
             // The grid is hidden once the blocks exist; its tilemap stays in _myTilemap for the
             // neighbour lookups below.
             _currentLevelGrid.gameObject.SetActive(false);
@@ -320,11 +319,11 @@ public class CTilemapManager : MonoBehaviour
     private List<Vector3> loadMap(Tilemap aTilemap)
     {
         List<Vector3> _possibleTiles = new List<Vector3>();
-		int _yMinMax = aTilemap.cellBounds.yMax;
-		int _xMinMax = aTilemap.cellBounds.xMax;
-		for (int _x = aTilemap.cellBounds.xMin; _x < _xMinMax; _x++)
+		int _yMax = aTilemap.cellBounds.yMax;
+		int _xMax = aTilemap.cellBounds.xMax;
+		for (int _x = aTilemap.cellBounds.xMin; _x < _xMax; _x++)
 		{
-		    for (int _y = aTilemap.cellBounds.yMin; _y < _yMinMax; _y++)
+		    for (int _y = aTilemap.cellBounds.yMin; _y < _yMax; _y++)
 		    {
                 Vector3Int _pos = new Vector3Int(_x, _y, (int)aTilemap.transform.position.y);
                 Vector3 _place = aTilemap.CellToWorld(_pos);

@@ -13,14 +13,13 @@ public class CBoulder : MonoBehaviour
 
     private int _state;
     private bool _isMovable;
-    private CGolem _golem;
     public float _openTime=1;
     public float _fallTime=2;
     [SerializeField]
     private Transform _childrenPos;
 
     private CharacterController _ctrl;
-    private CGolem _Golem=null;
+    private CGolem _golem=null;
     private float _delta=0;
     private float _delta2=0;
     private Vector3 _fallingPos;
@@ -103,7 +102,7 @@ public class CBoulder : MonoBehaviour
                 Vector3 pos=transform.position;
                 transform.position= Vector3.Lerp(_initialPos,_fallingPos,_delta/_openTime);
                 // The golem moves by the same amount the boulder moved this frame.
-                _Golem.getDragged(transform.position-pos);
+                _golem.getDragged(transform.position-pos);
             }
             else
             {
@@ -119,8 +118,8 @@ public class CBoulder : MonoBehaviour
             transform.position= Vector3.Lerp(_fallingPos,new Vector3(_fallingPos.x,_fallingPos.y-1,_fallingPos.z),_delta2/_openTime);
             if(transform.position==new Vector3(_fallingPos.x,_fallingPos.y-1,_fallingPos.z))
             {
-                _Golem.setState(CGolem.STATE_WALKING);
-                _Golem=null;
+                _golem.setState(CGolem.STATE_WALKING);
+                _golem=null;
                 setState(STATE_IDLE);
             }
         }
@@ -128,12 +127,12 @@ public class CBoulder : MonoBehaviour
         {
             Vector3 pos=transform.position;
             _ctrl.Move(_pushingMov*Time.deltaTime);
-            _Golem.getDragged(transform.position-pos);
+            _golem.getDragged(transform.position-pos);
           // Moving in steps until blocked. Then the golem goes to reposition and the boulder goes
           // idle.
           if(!isMovable(_pushingMov.normalized))
           {
-                _Golem.setState(CGolem.STATE_REPOSITION);
+                _golem.setState(CGolem.STATE_REPOSITION);
                 setState(STATE_IDLE);
           }
         }
@@ -143,9 +142,9 @@ public class CBoulder : MonoBehaviour
     /// </summary>
     public CBoulder getBoulderLeaveGolem(CGolem aGolem)
     {
-        if(_Golem==null)
+        if(_golem==null)
         {
-            _Golem=aGolem;
+            _golem=aGolem;
         }
         return this;
     }
@@ -196,7 +195,6 @@ public class CBoulder : MonoBehaviour
     /// </summary>
     public void fallingBoulder(Vector3 pos)
     {
-        Vector3 diffference=_childrenPos.position-pos;
         _fallingPos=new Vector3(pos.x+(transform.position.x-_childrenPos.position.x),pos.y -0.5f,pos.z-(_childrenPos.position.z-transform.position.z));
         _initialPos=new Vector3(transform.position.x,transform.position.y,transform.position.z);
         setState(STATE_ALIGNING);

@@ -38,7 +38,7 @@ public class CGolem : MonoBehaviour
     public float _openTime= 1;
     public float _fallTime = 2;
     private float _delta;
-    private CBoulder Boulder;
+    private CBoulder _boulder;
     private bool _needsMoving;
     private Vector3 _fallingPos;
     private Vector3 _initialPos;
@@ -56,8 +56,8 @@ public class CGolem : MonoBehaviour
 
         // Registers this instance with both managers during Awake, so their Inst singletons must
         // already exist when this runs.
-        CGameManager.Inst.leaveGolem(this.GetComponent<CGolem>());
-        CTilemapManager.Inst.leaveGolem(this.GetComponent<CGolem>());
+        CGameManager.Inst.leaveGolem(this);
+        CTilemapManager.Inst.leaveGolem(this);
         _mySpeed = 3;
     }
 
@@ -261,13 +261,13 @@ public class CGolem : MonoBehaviour
         Physics.Raycast(_childrenPos.position, _childrenPos.forward, out hit, _rayDistance, _interactiveMask);
         if (hit.collider.gameObject.GetComponent<CBoulder>()!= null)
         {
-             Boulder = hit.collider.gameObject.GetComponent<CBoulder>().getBoulderLeaveGolem(this);
-            Boulder.getPushed(movement/2);
+             _boulder = hit.collider.gameObject.GetComponent<CBoulder>().getBoulderLeaveGolem(this);
+            _boulder.getPushed(movement/2);
         }
         else
         {
             setState(STATE_WALKING);
-            Boulder = null;
+            _boulder = null;
 
         }
     }
@@ -337,10 +337,10 @@ public class CGolem : MonoBehaviour
             }
             if (frame != null)
             {
-                BoxCollider reboteCollider = hit.collider.gameObject.GetComponent<BoxCollider>();
+                BoxCollider frameCollider = hit.collider.gameObject.GetComponent<BoxCollider>();
                 Debug.DrawRay(_childrenPos.position, _childrenPos.forward * hit.distance, Color.red);
 
-                if (reboteCollider.isTrigger)
+                if (frameCollider.isTrigger)
                 {
                     return false;
                 }
@@ -617,9 +617,9 @@ public class CGolem : MonoBehaviour
         _rotationSpeed = 0.2f;
         _rayDistance = 1.05f;
         movement = (new Vector3(_childrenPos.forward.x, 0, _childrenPos.forward.z)).normalized * _mySpeed;
-        if(Boulder != null)
+        if(_boulder != null)
         {
-            Boulder.accelerate();
+            _boulder.accelerate();
         }
     }
     public void decelerate()
@@ -634,9 +634,9 @@ public class CGolem : MonoBehaviour
         _rotationSpeed = 0.5f;
         _rayDistance = 1.2f;
         movement = (new Vector3(_childrenPos.forward.x, 0, _childrenPos.forward.z)).normalized * _mySpeed;
-        if (Boulder != null)
+        if (_boulder != null)
         {
-            Boulder.decelerate();
+            _boulder.decelerate();
         }
 
 

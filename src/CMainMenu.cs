@@ -172,7 +172,7 @@ public class CMainMenu : MonoBehaviour
 
 		CMenuButton back = CMenuButton.Create("back", OnBackPressed).SetParent(transform).SetSprite(_backSprite).SetSize(new Vector2(_buttonSize * 1.5f, _buttonSize * 0.8f)).SetAnchor(new Vector2(1, 1));
 		CMenuButton mainMenu = CMenuButton.Create("avatar", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_buttonSize * 1.5f, _buttonSize * 0.8f)).SetAnchor(new Vector2(1, 1)).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(12).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
-		CMenuButton levels = CMenuButton.Create("confirm", OnAvatarPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_buttonSize * 1.5f, _buttonSize * 0.8f)).SetAnchor(new Vector2(1, 1)).SetText("Level Select").SetFont(DefaultFont).SetFontSize(12).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton levels = CMenuButton.Create("confirm", OnChangeLevelPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_buttonSize * 1.5f, _buttonSize * 0.8f)).SetAnchor(new Vector2(1, 1)).SetText("Level Select").SetFont(DefaultFont).SetFontSize(12).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
 
 		_menu.AddOption(back);
 		_menu.AddOption(mainMenu);
@@ -190,15 +190,15 @@ public class CMainMenu : MonoBehaviour
 
 		// Height is _mainMenuButtonSize / 3.5, e.g. 30 gives a 45 x about 8.6 button; Sliced keeps
 		// the sprite edges unstretched.
-		CMenuButton begin = CMenuButton.Create("newGame", OnNewGamePressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 1.5f, 1 * _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Start New Game").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
-		CMenuButton newGame = CMenuButton.Create("levelSelect", OnLevelSelectPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 0.9f, 1 * _mainMenuButtonSize / 3.5f * 0.8f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Select Level").SetFont(DefaultFont).SetFontSize(20).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
-		CMenuButton exit = CMenuButton.Create("levelSelect", OnExitPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 0.6f, 1 * _mainMenuButtonSize / 3.5f * 0.6f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Exit").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
-		CMenuButton confirm = CMenuButton.Create("accelerate", OnConfirmPressed).SetParent(transform).SetSprite(_accelerateSprite).SetSize(Vector2.one * _buttonSize).SetAnchor(new Vector2(1, 1));
+		CMenuButton begin = CMenuButton.Create("newGame", OnNewGamePressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 1.5f, _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Start New Game").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton levelSelect = CMenuButton.Create("levelSelect", OnLevelSelectPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 0.9f, _mainMenuButtonSize / 3.5f * 0.8f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Select Level").SetFont(DefaultFont).SetFontSize(20).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton exit = CMenuButton.Create("levelSelect", OnExitPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 0.6f, _mainMenuButtonSize / 3.5f * 0.6f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Exit").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton unlockAll = CMenuButton.Create("accelerate", OnUnlockAllPressed).SetParent(transform).SetSprite(_accelerateSprite).SetSize(Vector2.one * _buttonSize).SetAnchor(new Vector2(1, 1));
 
 		_menu.AddOption(begin);
-		_menu.AddOption(newGame);
+		_menu.AddOption(levelSelect);
 		_menu.AddOption(exit);
-		_menu.AddOption(confirm);
+		_menu.AddOption(unlockAll);
 
 		_menu.RecalculatePosition(_mainMenuPosition, _mainMenuOffset);
 	}
@@ -229,7 +229,7 @@ public class CMainMenu : MonoBehaviour
 	{
 		_menu.Clear();
 		// Goes into _menuAux so the level grid in _menu can be cleared and laid out separately.
-		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 1.5f, 1 * _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
+		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 1.5f, _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
 		_menuAux.AddOption(mainButton);
 		_menuAux.RecalculatePosition(_mainMenuPosition, _mainMenuOffset);
 
@@ -237,7 +237,7 @@ public class CMainMenu : MonoBehaviour
 		{
 			// Levels at index below the unlocked count are coloured and enabled; the rest are
 			// black and disabled.
-			CMenuButton levels = CMenuButton.Create("select", OnLevelPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 0.3f, 1 * _mainMenuButtonSize / 3.5f * 0.3f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Level " + (i + 1)).SetFont(DefaultFont).SetFontSize(12).SetTextColor(i < CGameManager.Inst.getUnlockedLevels() ? new Color(234f / 255f, 208f / 255f, 92f / 255f) : Color.black).SetEnabled(i < CGameManager.Inst.getUnlockedLevels());
+			CMenuButton levels = CMenuButton.Create("select", OnLevelPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 0.3f, _mainMenuButtonSize / 3.5f * 0.3f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Level " + (i + 1)).SetFont(DefaultFont).SetFontSize(12).SetTextColor(i < CGameManager.Inst.getUnlockedLevels() ? new Color(234f / 255f, 208f / 255f, 92f / 255f) : Color.black).SetEnabled(i < CGameManager.Inst.getUnlockedLevels());
 			_menu.AddOption(levels);
 		}
 
@@ -255,15 +255,15 @@ public class CMainMenu : MonoBehaviour
 	{
 		_menu.Clear();
 
-		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 1.5f, 1 * _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
+		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 1.5f, _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
 		_menuAux.AddOption(mainButton);
 		_menuAux.RecalculatePosition(_mainMenuPosition, _mainMenuOffset);
 
 		CMenuButton restart = CMenuButton.Create("restart", OnRestartPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Restart Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
-		CMenuButton changeLevel = CMenuButton.Create("continue", OnContinuePressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Next Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton nextLevel = CMenuButton.Create("continue", OnContinuePressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Next Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
 
 		_menu.AddOption(restart);
-		_menu.AddOption(changeLevel);
+		_menu.AddOption(nextLevel);
 
 		// Two buttons side by side, centred two offsets below the main button, spaced three
 		// offsets apart.
@@ -277,11 +277,11 @@ public class CMainMenu : MonoBehaviour
 	{
 		_menu.Clear();
 
-		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(1 * _mainMenuButtonSize * 1.5f, 1 * _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
+		CMenuButton mainButton = CMenuButton.Create("mainMenu", OnMainMenuPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(_mainMenuButtonSize * 1.5f, _mainMenuButtonSize / 3.5f)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Main Menu").SetFont(DefaultFont).SetFontSize(25).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f)).SetPosition(_mainMenuPosition);
 		_menuAux.AddOption(mainButton);
 		_menuAux.RecalculatePosition(_mainMenuPosition, _mainMenuOffset);
 
-		CMenuButton changeLevel = CMenuButton.Create("continue", OnAvatarPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Change Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
+		CMenuButton changeLevel = CMenuButton.Create("continue", OnChangeLevelPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Change Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
 		CMenuButton restart = CMenuButton.Create("restart", OnRestartPressed).SetParent(transform).SetSprite(_customButtonSprite).SetSize(new Vector2(140, 50)).SetAnchor(new Vector2(0.5f, 0.5f)).SetType(Image.Type.Sliced).SetText("Restart Level").SetFont(DefaultFont).SetFontSize(18).SetTextColor(new Color(234f / 255f, 208f / 255f, 92f / 255f));
 
 		_menu.AddOption(changeLevel);
@@ -323,7 +323,7 @@ public class CMainMenu : MonoBehaviour
 		SetState(STATE_MINI);
 	}
 
-	private void OnAvatarPressed()
+	private void OnChangeLevelPressed()
 	{
 		CGameManager.Inst.goToMenu();
 		SetState(STATE_LEVELSELECT);
@@ -332,7 +332,7 @@ public class CMainMenu : MonoBehaviour
 	private void OnLevelPressed()
 	{
 		// Relies on the label format "Level N"; the second word is the level number.
-		string[] temp = (_menu.GetCurrentOption() as CMenuButton).GetText().Split(' ');
+		string[] temp = _menu.GetCurrentOption().GetText().Split(' ');
 		int result;
 		// On a parse failure result stays 0, which passes the unlocked check below, so the label
 		// format must not change.
@@ -345,7 +345,7 @@ public class CMainMenu : MonoBehaviour
 		}
 	}
 
-	private void OnConfirmPressed()
+	private void OnUnlockAllPressed()
 	{
 		CGameManager.Inst.setCheatMode();
 	}
@@ -363,7 +363,7 @@ public class CMainMenu : MonoBehaviour
 
 	private void OnContinuePressed()
 	{
-		// The menu state is reset before advancing, in the same order as OnAvatarPressed.
+		// The menu state is reset before advancing, in the same order as OnChangeLevelPressed.
 		CGameManager.Inst.goToMenu();
 		CGameManager.Inst.continueNextLevel();
 		SetState(STATE_MINI);

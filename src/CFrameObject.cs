@@ -47,21 +47,14 @@ public class CFrameObject : MonoBehaviour
 
         if(rightHit.collider!=null &&  rightHit.collider.gameObject.GetComponent(typeof(CBoulder)) != null)
         {
-            return (rightHit.collider.gameObject.GetComponent(typeof(CBoulder)) != null ? rightHit.collider.gameObject : null) != null && !rightHit.collider.gameObject.GetComponent<CBoulder>().isMovable(_childrenPos.right);
+            return !rightHit.collider.gameObject.GetComponent<CBoulder>().isMovable(_childrenPos.right);
         }
         else if (leftHit.collider != null && leftHit.collider.gameObject.GetComponent(typeof(CBoulder)) != null)
         {
-            GameObject aux = (leftHit.collider.gameObject.GetComponent(typeof(CBoulder)) != null ? leftHit.collider.gameObject : null);
+            CBoulder boulder = leftHit.collider.gameObject.GetComponent<CBoulder>();
+            Debug.DrawRay(_childrenPos.position, -_childrenPos.right * leftHit.distance, Color.blue);
 
-            if (aux != null)
-            {
-                CBoulder boulder = leftHit.collider.gameObject.GetComponent<CBoulder>();
-                Debug.DrawRay(_childrenPos.position, -_childrenPos.right * leftHit.distance, Color.blue);
-
-                return !boulder.isMovable(-_childrenPos.right);
-            }
-            else
-            { return false; }
+            return !boulder.isMovable(-_childrenPos.right);
         }
         else
         { return false; }

@@ -332,11 +332,11 @@ public class CMainMenu : MonoBehaviour
 	private void OnLevelPressed()
 	{
 		// Relies on the label format "Level N"; the second word is the level number.
-		string[] temp = _menu.GetCurrentOption().GetText().Split(' ');
+		string[] words = _menu.GetCurrentOption().GetText().Split(' ');
 		int result;
 		// On a parse failure result stays 0, which passes the unlocked check below, so the label
 		// format must not change.
-		int.TryParse(temp[1], out result);
+		int.TryParse(words[1], out result);
 
 		if (CGameManager.Inst.getUnlockedLevels() >= result)
 		{

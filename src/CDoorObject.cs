@@ -47,11 +47,9 @@ public class CDoorObject : MonoBehaviour
         Debug.DrawRay(_childrenPos.position,dir2*hit2.distance,Color.yellow);
         if(hit.collider!=null || hit2.collider!=null)
         {
-        GameObject gm = (hit.collider!=null && hit.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit.collider.gameObject:null;
-        GameObject gm2 = (hit2.collider!=null && hit2.collider.gameObject.GetComponent(typeof(CBoulder))!=null)?hit2.collider.gameObject:null;
-        if(gm!=null)
+        if(hit.collider!=null && hit.collider.gameObject.GetComponent(typeof(CBoulder))!=null)
         return !hit.collider.gameObject.GetComponent<CBoulder>().isMovable(hit.transform.forward);
-        else if(gm2!=null)
+        else if(hit2.collider!=null && hit2.collider.gameObject.GetComponent(typeof(CBoulder))!=null)
         return !hit2.collider.gameObject.GetComponent<CBoulder>().isMovable(hit2.transform.forward);
         else
         return true;
